@@ -1,0 +1,5 @@
+namespace Clients.EvoKitchen.Interfaces;
+public interface IPingClient
+{
+    void SendPing();
+}

@@ -1,0 +1,15 @@
+using Plugin.Sdk.Wpf.Services;
+
+namespace Plugin.App.Services
+{
+    public class SimpleResourceService : ResourceService
+    {
+        public SimpleResourceService()
+        {
+            Load();
+        }
+
+        protected override bool IsDarkTheme => false;
+
+    }
+}

@@ -1,0 +1,32 @@
+using Autofac;
+using Awesome.Worker.Base;
+using Clients.EvoKitchen.Interfaces;
+using Plugin.Sdk.Attributes;
+using Plugin.Sdk.Wpf;
+using Serilog;
+using System;
+using System.Threading.Tasks;
+
+namespace Plugin.App.Workers
+{
+    [Precreation]
+    public class PingWorker : BaseWorker
+    {
+        public PingWorker(
+            ILogger logger,
+            IPingClient pingClient
+            ) : base("PingWorker", TimeSpan.FromMinutes(5), true, logger)
+        {
+            Start();
+            
+        }
+
+        public override void Elapsed()
+        {
+            Task.Run(() =>
+            {
+                var response = PluginContext.Container.Resolve<IPingClient>().SendPing();
+            });
+        }
+    }
+}
