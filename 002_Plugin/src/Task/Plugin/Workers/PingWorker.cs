@@ -25,7 +25,7 @@ namespace Plugin.App.Workers
         {
             Task.Run(() =>
             {
-                var response = PluginContext.Container.Resolve<IPingClient>().SendPing();
+                PluginContext.Container.Resolve<IPingClient>().SendPing();
             });
         }
     }
