@@ -54,14 +54,14 @@ namespace Plugin.App.Wpf.ViewModels
             _dialogService = dialogService;
             // Выполняет обратные вызовы при наблюдаемом изменении значений в цепочке свойств.
             this.CanSaveConfigObservable = (IObservable<bool>)this.WhenAnyValue(x => x.Server, new Func<string, bool>(this.CanSaveConfig));
-            this.WhenAnyValue(v => v.IsStopped).Subscribe(stopped =>
+            this.WhenAnyValue(v => v.IsStopped).Skip(1).Subscribe(stopped =>
             {
                 if (stopped && !isUpdatingFromServer)
                     this.StartStopTime();
                 else if (!stopped && !isUpdatingFromServer)
                     CancelStopTime();
             });
-            this.WhenAnyValue(v => v.IsBoosted).Subscribe(boosted =>
+            this.WhenAnyValue(v => v.IsBoosted).Skip(1).Subscribe(boosted =>
             {
                 if (boosted && !isUpdatingFromServer)
                     this.StartBoostTime();
