@@ -69,10 +69,10 @@ namespace Plugin.App.Wpf.Views
 					x => x ? "Снять точку со стопа".ToUpper() : "Поставить точку на стоп".ToUpper())
 				.DisposeWith(disposable);
 
-			this.OneWayBind(ViewModel, x => x.IsConfigurated, x => x.IsStoppedCheckBox.IsEnabled)
+			this.OneWayBind(ViewModel, x => x.IsConfigurated, x => x.IsStoppedCheckBox.IsEnabled, x => x && !ViewModel.IsBoosted)
 				.DisposeWith(disposable);
 
-			this.OneWayBind(ViewModel, x => x.IsBoosted, x => x.IsStoppedCheckBox.IsEnabled, x => !x)
+			this.OneWayBind(ViewModel, x => x.IsBoosted, x => x.IsStoppedCheckBox.IsEnabled, x => !x && ViewModel.IsConfigurated)
 				.DisposeWith(disposable);
 
 
@@ -87,10 +87,10 @@ namespace Plugin.App.Wpf.Views
 					x => x ? "Снять точку с буста".ToUpper() : "Поставить точку на буст".ToUpper())
 				.DisposeWith(disposable);
 
-			this.OneWayBind(ViewModel, x => x.IsStopped, x => x.IsBoostedCheckBox.IsEnabled, x => !x)
+			this.OneWayBind(ViewModel, x => x.IsStopped, x => x.IsBoostedCheckBox.IsEnabled, x => !x && ViewModel.IsConfigurated)
 				.DisposeWith(disposable);
 
-			this.OneWayBind(ViewModel, x => x.IsConfigurated, x => x.IsBoostedCheckBox.IsEnabled)
+			this.OneWayBind(ViewModel, x => x.IsConfigurated, x => x.IsBoostedCheckBox.IsEnabled, x => x && !ViewModel.IsStopped)
 				.DisposeWith(disposable);
 
 
