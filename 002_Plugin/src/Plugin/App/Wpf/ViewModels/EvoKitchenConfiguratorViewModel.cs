@@ -15,7 +15,6 @@ using Resto.Front.Api;
 using Resto.Front.Api.UI;
 using Serilog;
 using Splat;
-using System.Windows.Forms.VisualStyles;
 using Clients.EvoKitchen.Models;
 using Plugin.Sdk.Services;
 
@@ -53,7 +52,7 @@ namespace Plugin.App.Wpf.ViewModels
             _controlService = controlService;
             _dialogService = dialogService;
             // Выполняет обратные вызовы при наблюдаемом изменении значений в цепочке свойств.
-            this.CanSaveConfigObservable = (IObservable<bool>)this.WhenAnyValue(x => x.Server, new Func<string, bool>(this.CanSaveConfig));
+            this.CanSaveConfigObservable = this.WhenAnyValue(x => x.Server, this.CanSaveConfig);
             this.WhenAnyValue(v => v.IsStopped).Skip(1).Subscribe(stopped =>
             {
                 if (stopped && !isUpdatingFromServer)
@@ -72,22 +71,21 @@ namespace Plugin.App.Wpf.ViewModels
             this.LoadConfigCommand = ReactiveCommand.CreateFromObservable(LoadConfig);
             this.SaveConfigCommand = ReactiveCommand.CreateFromObservable(SaveConfig, CanSaveConfigObservable);
 
-            var disposables = new CompositeDisposable();
-            disposables.Add(
+            _disposables = new CompositeDisposable();
+            _disposables.Add(
                 this.LoadConfigCommand.ThrownExceptions
                     .Subscribe(ex =>
                     {
                         _logger.Error(ex, ex.Message);
                     })
             );
-            disposables.Add(
+            _disposables.Add(
                 this.SaveConfigCommand.ThrownExceptions
                     .Subscribe(ex =>
                     {
                         _logger.Error(ex, ex.Message);
                     })
             );
-            _disposables = disposables;
         }
 
         [Reactive]
@@ -180,7 +178,7 @@ namespace Plugin.App.Wpf.ViewModels
                     };
                     try
                     {
-                        if (_controlService.IsConnectAvailable(Server) == true)
+                        if (_controlService.IsConnectAvailable(Server))
                         {
                             _configurationService.Save(AuthHelper.AddToken(config, _operationService, _logger));
                             IsConfigurated = true;
