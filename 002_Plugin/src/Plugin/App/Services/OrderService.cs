@@ -43,13 +43,13 @@ namespace Plugin.App.Services
                 var orders = _orders.Select(x => new OrderSummary(x)).ToList();
                 _logger.Information("Попытка отправить {Count} (кол-во заказов)", orders.Count());
                 var response = _ordersClient.SendOrders(orders);
-                bool flag = response.StatusCode == HttpStatusCode.NoContent;
-                if (!flag)
+                bool isSent = response.StatusCode == HttpStatusCode.NoContent;
+                if (!isSent)
                 {
                     throw new WebSocketException();
                 }
                 _logger.Information("Попытка отправить {Count} заказов", orders.Count());
-                return flag;
+                return isSent;
             }
             catch (Exception ex)
             {
